@@ -114,8 +114,9 @@ public class GhostIA : MonoBehaviour
         agent.SetDestination(RunAway());
         walkPointSet = false;
 
-        // alreadyFleeing is never set true here, so each flee frame schedules another ResetFlee.
+        // One ResetFlee is queued at a time, so the sprint holds while the player stays in flee range.
         if (!alreadyFleeing) Invoke(nameof(ResetFlee), timeBeetweenFlee);
+        alreadyFleeing = true;
     }
 
     private void ResetFlee()

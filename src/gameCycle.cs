@@ -75,9 +75,8 @@ public class gameCycle : MonoBehaviour
         {
             indicator.SetActive(false);
         }
-        // When cycleCount passes cycleMax the difference goes negative and the last branch shows a
-        // negative count.
-        if (cycleMax - cycleCount == 0)
+        // After the loss cycleCount passes cycleMax, and the text stays empty.
+        if (cycleMax - cycleCount <= 0)
             fusesNumber.text = "";
         else if (cycleMax - cycleCount == 1)
             fusesNumber.text = "Last fuse !";
