@@ -61,7 +61,7 @@ public class gameCycle : MonoBehaviour
                     endPos = player.transform.position;
                 }
                 // Re-applied every step after the loss to pin the player in place.
-                player.transform.position = endPos; ;
+                player.transform.position = endPos;
                 
             }
             
