@@ -63,9 +63,8 @@ public class PlayerControls : MonoBehaviour
     {
         if (moveInput != Vector3.zero)
         {
-            // Reduces to moveInput; LookRotation needs it non-zero, which the guard above ensures.
-            var relative = (transform.position + moveInput) - transform.position;
-            var rot = Quaternion.LookRotation(relative, Vector3.up);
+            // LookRotation needs moveInput non-zero, which the guard above ensures.
+            var rot = Quaternion.LookRotation(moveInput, Vector3.up);
             transform.rotation = Quaternion.RotateTowards(transform.rotation, rot, turnSpeed * Time.deltaTime);
         }
     }
