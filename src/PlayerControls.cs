@@ -10,7 +10,7 @@ public class PlayerControls : MonoBehaviour
     float turnSpeed = 720f;
     Vector3 moveInput = Vector3.zero;
     private PlayerInputActions playerInputActions;
-    Rigidbody playerRigibody;
+    Rigidbody playerRigidbody;
     public GameObject ghostCam;
     public Animator an; 
     public GameObject tuto;
@@ -20,7 +20,7 @@ public class PlayerControls : MonoBehaviour
     private void Awake()
     {
         playerInputActions = new PlayerInputActions();
-        playerRigibody = GetComponent<Rigidbody>();       
+        playerRigidbody = GetComponent<Rigidbody>();       
     }
 
     private void Start()
@@ -76,7 +76,7 @@ public class PlayerControls : MonoBehaviour
         moveInput = moveInput.ToIso();
         // Velocity is set directly each step, so stopping input stops the player at once; the
         // factor 100 times the fixed delta scales speed to units per second.
-        playerRigibody.velocity = moveInput * 100 * speed * Time.deltaTime;
+        playerRigidbody.velocity = moveInput * 100 * speed * Time.deltaTime;
     }
 
     public void OnScan(InputAction.CallbackContext context)
